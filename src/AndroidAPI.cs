@@ -1,0 +1,45 @@
+using UnityEngine;
+
+public class AndroidAPI : MonoBehaviour
+{
+	public static void Share(string content, string filepath)
+	{
+		using (AndroidJavaClass jc_sm = new AndroidJavaClass("com.jaldavel.unity.ShareManager"))
+		using (AndroidJavaClass jc_up = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaObject jo = jc_up.GetStatic<AndroidJavaObject>("currentActivity"))
+		{
+			// The current activity is passed because the Java side needs an Android Context to
+			// show the share dialog. The using blocks release the JNI references after the call.
+			jc_sm.CallStatic("share", jo, content, filepath);
+		}
+	}
+	
+	public static string getCountry()
+	{
+		using (AndroidJavaClass jc_sm = new AndroidJavaClass("com.jaldavel.unity.ShareManager"))
+		{
+			string str = jc_sm.CallStatic<string>("getCountry");
+			return str;
+		}
+	}
+	public static string getPackageName()
+	{
+		AndroidJavaClass jc_up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject jo = jc_up.GetStatic<AndroidJavaObject>("currentActivity");
+		// getPackageName returns a Java String proxy, and toString converts it to a C# string.
+		// These references are never disposed, unlike the other methods.
+		AndroidJavaObject package = jo.Call<AndroidJavaObject>("getPackageName");
+		return package.Call<string>("toString"); 
+	}
+	public static int getVersionCode()
+	{
+		using (AndroidJavaClass jc_sm = new AndroidJavaClass("com.jaldavel.unity.ShareManager"))
+		using (AndroidJavaClass jc_up = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaObject jo = jc_up.GetStatic<AndroidJavaObject>("currentActivity"))
+		{
+			// The activity supplies the Context used for the version lookup.
+			int versionCode = jc_sm.CallStatic<int>("getVersionCode", jo);
+			return versionCode;
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+using UnityEngine.Assertions;
+
+#if UNITY_EDITOR
+using UnityEditor;
+#endif
+
+namespace AudienceNetwork
+{
+    public enum AdSize
+    {
+        BANNER_HEIGHT_50,
+        BANNER_HEIGHT_90,
+        RECTANGLE_HEIGHT_250
+    }
+
+    public delegate void FBAdViewBridgeCallback();
+    public delegate void FBAdViewBridgeErrorCallback(string error);
+
+    internal delegate void FBAdViewBridgeErrorExternalCallback(int uniqueId, string error);
+    internal delegate void FBAdViewBridgeExternalCallback(int uniqueId);
+
+    public delegate void FBInterstitialAdBridgeCallback();
+    public delegate void FBInterstitialAdBridgeErrorCallback(string error);
+
+    internal delegate void FBInterstitialAdBridgeErrorExternalCallback(int uniqueId, string error);
+    internal delegate void FBInterstitialAdBridgeExternalCallback(int uniqueId);
+
+    public delegate void FBNativeAdBridgeCallback();
+    public delegate void FBNativeAdBridgeErrorCallback(string error);
+    public delegate void FBNativeAdHandlerValidationCallback(bool success);
+
+    internal delegate void FBNativeAdBridgeErrorExternalCallback(int uniqueId, string error);
+    internal delegate void FBNativeAdBridgeExternalCallback(int uniqueId);
+
+    internal interface IAdSettingsBridge
+    {
+        void addTestDevice(string deviceID);
+        void setUrlPrefix(string urlPrefix);
+    }
+}
