@@ -7,6 +7,10 @@ using UnityEngine;
 /// distribution channel.
 /// </summary>
 public class ChannelManager {
+	public enum CHANNEL {
+		Intouch
+	}
+
 	/// <summary>
 	/// Compile-time build channel; start() receives the channel at runtime separately.
 	/// </summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using UMeng;
 /// <summary>
 /// Runs a giant-mode level: it counts AI deaths to decide win or fail, then fills in the result
 /// panel, stars, analytics and ads.
