@@ -207,16 +207,23 @@ public abstract class GameTest : IDisposable
 	/// <summary>Adds a fighter prefab under every character's path, as the project's assets hold them.</summary>
 	protected static void AddFighters(float bladeDamage = 20)
 	{
-		foreach (string name in Prefabs) Resources.Add("Prefabs/Man/" + name, Fighter(name, bladeDamage));
+		foreach (string name in Prefabs) Prefab("Prefabs/Man/" + name, Fighter(name, bladeDamage));
 		GameObject add = Obj("add_coin", null, false);
 		Add<CoinAdd>(add);
-		Resources.Add(Constants.Prefabs.PREFAB_ADD_COIN, add);
+		Prefab(Constants.Prefabs.PREFAB_ADD_COIN, add);
 		GameObject head = Obj("headKick", null, false);
 		head.AddComponent<HeadKick>();
-		Resources.Add(Constants.Prefabs.PREFAB_HEAD_KICK, head);
+		Prefab(Constants.Prefabs.PREFAB_HEAD_KICK, head);
 		GameObject body = Obj("bodyKick", null, false);
 		body.AddComponent<BodyKick>();
-		Resources.Add(Constants.Prefabs.PREFAB_BODY_KICK, body);
+		Prefab(Constants.Prefabs.PREFAB_BODY_KICK, body);
+	}
+
+	/// <summary>Adds an object built while inactive as a prefab asset; its clones come out active.</summary>
+	protected static void Prefab(string path, GameObject asset)
+	{
+		Resources.Add(path, asset);
+		asset.SetActive(true);
 	}
 
 	static GameObject Fighter(string name, float bladeDamage)
@@ -279,6 +286,21 @@ public abstract class GameTest : IDisposable
 		return resize;
 	}
 
+	/// <summary>A battle scene: camera, countdown, clock, and the mode's two managers on one object.</summary>
+	protected static (TGame game, TGen gen) Battle<TGame, TGen>() where TGame : MonoBehaviour where TGen : MonoBehaviour
+	{
+		BattleCamera();
+		TimeCount clock = Clock();
+		GameObject go = Obj("Managers", null, false);
+		TGame game = Add<TGame>(go);
+		TGen gen = Add<TGen>(go);
+		typeof(TGame).GetField("timeCount")?.SetValue(game, clock);
+		((GameObject)Field(game, "resultPanel")).SetActive(false);
+		((GameObject)Field(game, "pausePanel")).SetActive(false);
+		go.SetActive(true);
+		return (game, gen);
+	}
+
 	protected static TimeCount Clock()
 	{
 		GameObject time = Obj("TimeCount");
@@ -291,10 +313,10 @@ public abstract class GameTest : IDisposable
 		return Camera.main.GetComponent<CameraResize>().manEntity.FindAll(m => m && m.CompareTag(tag));
 	}
 
-	/// <summary>Hits the target's head with the attacker's blade, then waits out the 500 ms rule.</summary>
+	/// <summary>Waits out the 500 ms rule, then hits the target's part with the attacker's blade.</summary>
 	protected static void Strike(GameObject attacker, GameObject target, string part = "head")
 	{
-		Contact(PartOf(attacker, "weaponAttack"), PartOf(target, part));
 		System.Threading.Thread.Sleep(520);
+		Contact(PartOf(attacker, "weaponAttack"), PartOf(target, part));
 	}
 }

@@ -81,7 +81,7 @@ namespace UnityEngine.UI
 		public bool interactable = true;
 	}
 
-	public class ScrollRect : Behaviour
+	public class ScrollRect : MonoBehaviour
 	{
 		public RectTransform content;
 
