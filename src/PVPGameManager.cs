@@ -138,7 +138,7 @@ public class PVPGameManager : MonoBehaviour {
         // Unpauses before leaving so the next scene does not start frozen.
         Time.timeScale = 1;
         SceneManager.LoadScene("Start");
-        Umeng.Analytics.Event("43");
+        Umeng.Analytics.Event("46");
     }
 
     public void back()
