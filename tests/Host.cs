@@ -200,6 +200,30 @@ public abstract class GameTest : IDisposable
 		return go;
 	}
 
+	// ---- promotion ----
+
+	protected const string PromotionList = "http://api.melneza.com/ads/data/crossads.json";
+
+	/// <summary>Serves the promotion list and a 4 x 2 PNG for each of its four images.</summary>
+	protected static void ServePromotion()
+	{
+		string App(string name) => "{\"imageurls\":\"http://promo.test/" + name + "_s.png\",\"imageurlh\":\"http://promo.test/" + name + "_h.png\",\"gpurl\":\"market://" + name + "\",\"iosurl\":\"itms://" + name + "\",\"androidpackagename\":\"com.promo.original\",\"iosid\":\"id-original\"}";
+		Web.Serve(PromotionList, "{\"orignal\":" + App("original") + ",\"backup\":" + App("backup") + "}");
+		byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 4, 0, 0, 0, 2, 8, 6, 0, 0, 0 };
+		foreach (string image in new[] { "original_s", "original_h", "backup_s", "backup_h" }) Web.Serve("http://promo.test/" + image + ".png", png);
+	}
+
+	/// <summary>The ImagePromotion prefab: an Image with PromotionCs and a "Reward" child holding "Reward_txt".</summary>
+	protected static void AddPromotionPrefab()
+	{
+		GameObject promotion = Obj("ImagePromotion", null, false);
+		promotion.AddComponent<Image>();
+		promotion.AddComponent<PromotionCs>();
+		GameObject reward = Obj("Reward", promotion);
+		Ui<Text>("Reward_txt", reward);
+		Prefab("Prefabs/ImagePromotion", promotion);
+	}
+
 	// ---- fighters and battle scenes ----
 
 	public static readonly string[] Prefabs = { "us", "france", "japan", "thailand", "mongolia", "china", "brazil", "greece" };

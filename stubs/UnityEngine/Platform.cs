@@ -45,8 +45,15 @@ namespace UnityEngine
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static string identifier = "com.example.game";
-		public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "GameData");
+		static string dataPath = Path.Combine(Path.GetTempPath(), "GameData");
 		public static int targetFrameRate = -1;
+
+		/// <summary>The app's data folder, there as on the device once asked for.</summary>
+		public static string persistentDataPath
+		{
+			get { Directory.CreateDirectory(dataPath); return dataPath; }
+			set { dataPath = value; }
+		}
 
 		/// <summary>Host: every url the game opened.</summary>
 		public static readonly List<string> openedURLs = new List<string>();
@@ -83,7 +90,6 @@ namespace UnityEngine
 
 		static void Save()
 		{
-			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(store));
 		}
 
