@@ -61,6 +61,7 @@ namespace UnityEngine
 		{
 			pendingScene = null;
 			destroys.Clear();
+			WWW.Settle();
 			UnloadScene();
 			invocations.Clear();
 			coroutines.Clear();

@@ -20,6 +20,7 @@ namespace UnityEngine
 	public class WWW
 	{
 		static HttpClient client;
+		static readonly System.Collections.Generic.List<Task> pending = new System.Collections.Generic.List<Task>();
 		readonly Task request;
 		byte[] data;
 		string failure;
@@ -30,6 +31,15 @@ namespace UnityEngine
 		{
 			this.url = url;
 			request = Task.Run(() => Fetch());
+			lock (pending) pending.Add(request);
+		}
+
+		/// <summary>Lets every request started so far finish, so none answers into a later scene.</summary>
+		internal static void Settle()
+		{
+			Task[] all;
+			lock (pending) { all = pending.ToArray(); pending.Clear(); }
+			Task.WaitAll(all);
 		}
 
 		async Task Fetch()
