@@ -8,9 +8,9 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { Android, IPhonePlayer, WindowsPlayer, OSXPlayer, LinuxPlayer }
+	public enum RuntimePlatform { Android, IPhonePlayer, WindowsPlayer }
 
-	public enum SystemLanguage { English, Chinese, ChineseSimplified, ChineseTraditional, French, German, Japanese, Spanish }
+	public enum SystemLanguage { English, Chinese, ChineseSimplified }
 
 	public static class Time
 	{
