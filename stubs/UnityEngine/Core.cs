@@ -114,7 +114,7 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component
 		{
-			if (typeof(T).IsSubclassOf(typeof(UI.Graphic)) || typeof(T) == typeof(UI.Button) || typeof(T).IsSubclassOf(typeof(UI.ScrollRect)) || typeof(T) == typeof(UI.ScrollRect))
+			if (typeof(UI.Graphic).IsAssignableFrom(typeof(T)) || typeof(UI.Button).IsAssignableFrom(typeof(T)) || typeof(UI.ScrollRect).IsAssignableFrom(typeof(T)))
 				MakeRectTransform();
 			T component = (T)Activator.CreateInstance(typeof(T), true);
 			component.gameObject = this;

@@ -116,8 +116,7 @@ namespace UnityEngine
 			foreach (Invocation invocation in due)
 			{
 				if (!invocations.Remove(invocation) || invocation.owner.destroyed) continue;
-				MethodInfo method = FindMethod(invocation.owner.GetType(), invocation.method, 0);
-				if (method != null) method.Invoke(invocation.owner, null);
+				Send(invocation.owner, invocation.method);
 			}
 
 			foreach (Coroutine c in coroutines.ToList())
@@ -181,13 +180,8 @@ namespace UnityEngine
 			}
 			catch (TargetInvocationException e)
 			{
-				ExceptionDispatchInfoThrow(e.InnerException);
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
 			}
-		}
-
-		static void ExceptionDispatchInfoThrow(Exception e)
-		{
-			System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
 		}
 
 		internal static void Wake(Component c)
