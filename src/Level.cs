@@ -10,8 +10,8 @@ public class Level : MonoBehaviour {
     
 
     /// <summary>
-    /// A locked button hides its stars and shows the lock. The unlocked branch only sets the star
-    /// value and leaves the sprite and lock image as they are.
+    /// A locked button hides its stars and shows the lock; an unlocked one undoes that and sets
+    /// the star value.
     /// </summary>
     public void setValue(int star,bool unlocked) {
         if (!unlocked) {
@@ -19,6 +19,9 @@ public class Level : MonoBehaviour {
             lockImg.gameObject.SetActive(true);
             starObj.SetActive(false);
         } else {
+            btn.overrideSprite = null;
+            lockImg.gameObject.SetActive(false);
+            starObj.SetActive(true);
             starObj.GetComponent<PropertyValue>().setValue(star);
         }
     }

@@ -312,6 +312,16 @@ public class MenuTests : GameTest
 		Data.saveAIGaintModeStatus(Data.GAINT_MODE_STATUS_OPEN);
 		menu.selectMode(1);
 		Assert.Equal("PATH OF WARRIOR", menu.levelTitle.text);
+		Level second = menu.levels[1].GetComponent<Level>();
+		Assert.True(second.lockImg.gameObject.activeSelf);
+		menu.dismissLevelSelect();
+		menu.selectMode(3);
+		Assert.False(second.lockImg.gameObject.activeSelf);
+		Assert.True(second.starObj.activeSelf);
+		Assert.Null(second.btn.overrideSprite);
+		Assert.True(menu.levels[2].GetComponent<Level>().lockImg.gameObject.activeSelf);
+		Assert.Equal("lockSp", menu.levels[2].GetComponent<Level>().btn.overrideSprite.name);
+		menu.selectMode(1);
 		Assert.Equal("OneLevel_gaint", Go(() => menu.levels[0].transform.Find("btn").GetComponent<Button>().onClick.Invoke()));
 		OneLevelMode.mode = OneLevelMode.NORMAL;
 		Assert.Equal("OneLevel_gaint", Go(() => PrepareOne().continueGame()));
