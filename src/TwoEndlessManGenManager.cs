@@ -210,6 +210,8 @@ public class TwoEndlessManGenManager : MonoBehaviour {
     /// </summary>
     public void genPlayers()
     {
+        player1Die = false;
+        player2Die = false;
         Character player1 = CharacterManager.findCharacterById(Data.getCharacterPlayer1());
         GameObject player1Prefab = Resources.Load<GameObject>(player1.prefab);
         GameObject player = Instantiate(player1Prefab, new Vector3(-7f, 0, 0), Quaternion.identity) as GameObject;

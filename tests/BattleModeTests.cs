@@ -279,6 +279,12 @@ public class BattleModeTests : GameTest
 		game.resurrection();
 		Assert.False(game.resultPanel.activeSelf);
 		Assert.Equal(2, AI().GetComponent<ManAI>().players.Count(p => p));
+		Engine.Run(0.1f);
+		Contact(PartOf(Player(), "weaponAttack"), PartOf(AI(), "head"));
+		Park();
+		Engine.Run(2f);
+		Assert.Equal("2", game.killCountTxt.text);
+		Assert.Equal(new List<GameObject> { Player(), Player("Player2") }, AI().GetComponent<ManAI>().players);
 		PauseResumeAndButtons(game, ("replay", new object[] { true }, "TwoEndless"), ("home", new object[0], "Start"), ("back", new object[0], "PrepareTwo"));
 	}
 }
