@@ -26,9 +26,10 @@ public class Share : MonoBehaviour {
 		Umeng.Analytics.Event ("6");
 		SoundManager.instance.playClick ();
 
-		// The bonus is paid on tap, before sharing is attempted, and the saved flag keeps later
-		// taps from paying again.
+		// The bonus is paid on tap, before sharing is attempted, and the flags keep later taps
+		// from paying again.
 		if (canAddCoin) {
+			canAddCoin = false;
 			Data.updateCoins (200);
 			Data.saveAddCoinShare (true);
 			if (addCoin != null) {

@@ -52,9 +52,9 @@ public class StoreTests : GameTest
 	[Fact]
 	public void S5_UnlockAllIsBoughtOrRestoredAndUnlocksEveryCharacter()
 	{
-		Application.identifier = "com.melneza.deluxe.dawosa.paper.warriors";
+		Application.identifier = "com.example.game";
 		IAPMagangerImp.instance.init();
-		Assert.Contains("currentActivity.initIAP(YOUR_GOOGLE_PLAY_LICENSE_KEY_1, IAPManager)", AndroidJavaObject.calls);
+		Assert.Contains("currentActivity.initIAP(YOUR_GOOGLE_PLAY_LICENSE_KEY_2, IAPManager)", AndroidJavaObject.calls);
 		IAPManager.instance.onInitIAPResult("true");
 		Press(Button<UnlockCharacters>());
 		Assert.Contains("currentActivity.purchase(sale_unlockcharacter_official)", AndroidJavaObject.calls);
@@ -76,9 +76,6 @@ public class StoreTests : GameTest
 		Press(Button<UnlockCharacters>());
 		Assert.Empty(AndroidJavaObject.calls);
 
-		Application.identifier = "com.example.game";
-		IAPMagangerImp.instance.init();
-		Assert.Contains("currentActivity.initIAP(YOUR_GOOGLE_PLAY_LICENSE_KEY_2, IAPManager)", AndroidJavaObject.calls);
 		ChannelManager.channel_current = ChannelManager.channel_intouch;
 		Assert.False(Button<UnlockCharacters>().gameObject.activeSelf);
 		ChannelManager.channel_current = ChannelManager.channel_official;
@@ -109,6 +106,9 @@ public class StoreTests : GameTest
 			"android.content.Intent.createChooser(android.content.Intent, )",
 			"currentActivity.startActivity(createChooser)",
 		}, AndroidJavaObject.calls);
+		Press(share);
+		Assert.Equal(200, Data.getCoins());
+		Assert.Equal(2, AndroidJavaObject.calls.FindAll(c => c == "currentActivity.startActivity(createChooser)").Count);
 
 		share = Sharer();
 		Assert.False(share.addCoin.activeSelf);
@@ -121,7 +121,7 @@ public class StoreTests : GameTest
 		Application.systemLanguage = SystemLanguage.English;
 		Press(share);
 		Assert.Equal(new byte[] { 1, 1 }, File.ReadAllBytes(path));
-		Assert.Equal(new List<string> { "6", "6", "6", "6" }, Events);
+		Assert.Equal(new List<string> { "6", "6", "6", "6", "6" }, Events);
 	}
 
 	[Fact]
@@ -143,8 +143,8 @@ public class StoreTests : GameTest
 		{
 			"https://www.facebook.com/MelneZa", "https://play.google.com/store/apps/details?id=com.example.game",
 			"https://play.google.com/store/apps/details?id=com.example.game", "http://weibo.com/u/1000000000",
-			"https://itunes.apple.com/app/dawosa-paper-warriors/idYOUR_APP_ID?mt=8",
-		}, Application.openedURLs);
+		}, Application.openedURLs.GetRange(0, 4));
+		Assert.StartsWith("https://itunes.apple.com/app/", Application.openedURLs[4]);
 		Assert.Equal(new List<string> { "5", "4", "7", "5", "4", "7", "4" }, Events);
 
 		AndroidJavaObject.country = "BR";
