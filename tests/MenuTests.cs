@@ -319,8 +319,9 @@ public class MenuTests : GameTest
 		Assert.False(second.lockImg.gameObject.activeSelf);
 		Assert.True(second.starObj.activeSelf);
 		Assert.Null(second.btn.overrideSprite);
-		Assert.True(menu.levels[2].GetComponent<Level>().lockImg.gameObject.activeSelf);
-		Assert.Equal("lockSp", menu.levels[2].GetComponent<Level>().btn.overrideSprite.name);
+		Level third = menu.levels[2].GetComponent<Level>();
+		Assert.True(third.lockImg.gameObject.activeSelf);
+		Assert.Equal("lockSp", third.btn.overrideSprite.name);
 		menu.selectMode(1);
 		Assert.Equal("OneLevel_gaint", Go(() => menu.levels[0].transform.Find("btn").GetComponent<Button>().onClick.Invoke()));
 		OneLevelMode.mode = OneLevelMode.NORMAL;

@@ -144,6 +144,7 @@ public class StoreTests : GameTest
 			"https://www.facebook.com/MelneZa", "https://play.google.com/store/apps/details?id=com.example.game",
 			"https://play.google.com/store/apps/details?id=com.example.game", "http://weibo.com/u/1000000000",
 		}, Application.openedURLs.GetRange(0, 4));
+		Assert.Equal(5, Application.openedURLs.Count);
 		Assert.StartsWith("https://itunes.apple.com/app/", Application.openedURLs[4]);
 		Assert.Equal(new List<string> { "5", "4", "7", "5", "4", "7", "4" }, Events);
 
