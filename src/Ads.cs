@@ -210,7 +210,7 @@ public class Ads : MonoBehaviour
 		{
 			if (ADS_TYPE == ADS_TYPE_ADMOB)
 			{
-				admob.Admob.Instance().showBannerRelative(admob.AdSize.Banner, admob.AdPosition.BOTTOM_CENTER, 0, "defaultBanner");
+				admob.Admob.Instance().showBannerRelative(admob.AdSize.Banner, adPosition, 0, "defaultBanner");
 			}
 			else if (ADS_TYPE == ADS_TYPE_FB)
 			{

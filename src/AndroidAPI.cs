@@ -24,12 +24,13 @@ public class AndroidAPI : MonoBehaviour
 	}
 	public static string getPackageName()
 	{
-		AndroidJavaClass jc_up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject jo = jc_up.GetStatic<AndroidJavaObject>("currentActivity");
+		using (AndroidJavaClass jc_up = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaObject jo = jc_up.GetStatic<AndroidJavaObject>("currentActivity"))
 		// getPackageName returns a Java String proxy, and toString converts it to a C# string.
-		// These references are never disposed, unlike the other methods.
-		AndroidJavaObject package = jo.Call<AndroidJavaObject>("getPackageName");
-		return package.Call<string>("toString"); 
+		using (AndroidJavaObject package = jo.Call<AndroidJavaObject>("getPackageName"))
+		{
+			return package.Call<string>("toString"); 
+		}
 	}
 	public static int getVersionCode()
 	{

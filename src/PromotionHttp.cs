@@ -70,6 +70,7 @@ public class PromotionHttp : MonoBehaviour
 		{
 			action(request);
 		}
+		request.Dispose();
 	}
 
 	private void onPromotionInfo(WWW request)

@@ -80,8 +80,7 @@ public class Share : MonoBehaviour {
 		AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + imagePath);
 
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
-		// The type says PNG while the file was encoded as JPG.
-		intentObject.Call<AndroidJavaObject>("setType", "image/png");
+		intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), shareText);        
 
 		AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");

@@ -100,7 +100,7 @@ public class StoreTests : GameTest
 			"android.content.Intent.ACTION_SEND", "android.content.Intent.setAction(ACTION_SEND)",
 			"android.net.Uri.parse(file://" + path + ")",
 			"android.content.Intent.EXTRA_STREAM", "android.content.Intent.putExtra(EXTRA_STREAM, parse)",
-			"android.content.Intent.setType(image/png)",
+			"android.content.Intent.setType(image/jpeg)",
 			"android.content.Intent.EXTRA_TEXT", "android.content.Intent.putExtra(EXTRA_TEXT, I found an addictive beat em up game with hardcore and realistic physics game play. So cool! Get it for free:https://play.google.com/store/apps/details?id=YOUR_PACKAGE_ID)",
 			"com.unity3d.player.UnityPlayer.currentActivity",
 			"android.content.Intent.createChooser(android.content.Intent, )",

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public WaitForSecondsRealtime(float time) { seconds = time; }
 	}
 
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static HttpClient client;
 		static readonly System.Collections.Generic.List<Task> pending = new System.Collections.Generic.List<Task>();
@@ -83,6 +83,9 @@ namespace UnityEngine
 				return texture;
 			}
 		}
+
+		/// <summary>Lets go of the downloaded data.</summary>
+		public void Dispose() { data = null; }
 	}
 
 	public static class JsonUtility
