@@ -27,7 +27,7 @@ public class CameraSizeControl : MonoBehaviour
 			devWidth = 19.2f;
 			devHeight = 10.8f;
 			float width = devWidth / ratio;
-			if (width < devHeight)
+			if (width > devHeight)
 			{ //need adjust camera view
 				Debug.Log("new orthographicSize = " + devWidth / (2 * ratio));
 				GetComponent<Camera>().orthographicSize = devWidth / (2 * ratio);

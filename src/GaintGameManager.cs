@@ -93,14 +93,15 @@ public class GaintGameManager : MonoBehaviour
 
     void onManEntityDie(Man man)
     {
+        // Once a win or fail is queued, later deaths change nothing.
+        if (IsInvoking("win") || IsInvoking("fail"))
+            return;
         // Any dead fighter not tagged AI is taken to be the player, and that schedules a fail.
         if (man.gameObject.CompareTag("AI"))
         {
             killCount++;
             if (killCount >= enemyCount)
             {
-                // A later death can queue a second win or fail, because nothing guards against
-                // repeats.
                 Invoke("win", 2f);
             }
         }

@@ -34,6 +34,10 @@ public class ManAI : Man {
 	float chanceWeaponDefendMin = 23;
 
 	public override void onDamage (Man damageFrom, float damage) {
+		// A dead fighter's parts can still be hit until it is destroyed; it dies only once.
+		if (HP <= 0) {
+			return;
+		}
 		HP -= damage;
 		updateHPSlider ();
 		if (HP <= 0) {

@@ -20,13 +20,13 @@ public class ManPlayer : Man {
 	private WeaponProp weaponProp;
 
 	/// <summary>
-	/// Each hit refreshes the HP bar; at zero or below the fighter dies, and further damage still
-	/// lowers HP.
+	/// Each hit refreshes the HP bar; at zero or below the fighter dies once, and further damage
+	/// still lowers HP.
 	/// </summary>
 	public override void onDamage(Man damageFrom, float damage) {
 		HP -= damage;
 		updateHPSlider ();
-		if (HP <= 0) {
+		if (HP <= 0 && !isDie) {
 			die ();
 		}
 	}

@@ -75,10 +75,8 @@ public class OneEndlessManGenManager : MonoBehaviour
 
         if (man.gameObject.CompareTag("AI"))
         {
-            AIKilledCount++;
-
-            // The check against AIGenStep1/2 runs when this delayed call fires. It sees the kill
-            // count at that moment.
+            // Each delayed call counts its own kill when it fires, so two kills within a second
+            // still reach AIGenStep1/2 once each.
             Invoke("genAIDelay", 1);
 
             aiList.Remove(man as ManAI);
@@ -91,6 +89,7 @@ public class OneEndlessManGenManager : MonoBehaviour
 
     private void genAIDelay()
     {
+        AIKilledCount++;
         genAI(genAIPos());
 
         if (AIKilledCount == AIGenStep1 || AIKilledCount == AIGenStep2)
@@ -99,18 +98,19 @@ public class OneEndlessManGenManager : MonoBehaviour
         }
     }
 
-    private Vector3 genAIPos()
+    private Vector3 genAIPos(int tries = 0)
     {
         Vector3 pos = Vector3.zero;
         // Random.Range(int, int) excludes its maximum, so x is -10 or 0 and y is -5 or 0. That
-        // gives only four candidates, retried until one is at least 2 units from every man.
+        // gives only four candidates, retried until one is at least 2 units from every man; after
+        // 100 tries, with every spot taken, the last one is used.
         pos.x = UnityEngine.Random.Range(-1, 1) * 10;
         pos.y = UnityEngine.Random.Range(-1, 1) * 5;
         foreach (GameObject man in allMan)
         {
-            if (Vector3.Distance(pos, man.transform.position) < 2)
+            if (Vector3.Distance(pos, man.transform.position) < 2 && tries < 100)
             {
-                return genAIPos();
+                return genAIPos(tries + 1);
             }
         }
         return pos;

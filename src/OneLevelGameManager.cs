@@ -80,6 +80,9 @@ public class OneLevelGameManager : MonoBehaviour
     //监听角色的死亡
     private void onManEntityDie(Man man)
     {
+        // Once a win or fail is queued, later deaths change nothing.
+        if (IsInvoking("win") || IsInvoking("fail"))
+            return;
         if (man.gameObject.CompareTag("AI"))
         {
             // The 2-second delay lets the death play out before the result panel appears;

@@ -64,7 +64,9 @@ public class PVPGameManager : MonoBehaviour {
     void onManEntityDie(Man man){
         // Whoever dies loses: a death tagged Player1 makes player 2 the winner, and any other
         // death counts as player 1 winning. The two-second delay lets the death play out before
-        // the result panel opens.
+        // the result panel opens. Once a result is queued, a second death changes nothing.
+        if (IsInvoking("win1") || IsInvoking("win2"))
+            return;
         if (man.gameObject.CompareTag("Player1"))
         {
             Invoke("win2", 2f);

@@ -99,8 +99,8 @@ public class TwoEndlessManGenManager : MonoBehaviour {
 
         if (man.gameObject.CompareTag("AI"))
         {
-            AIKilledCount++;
-            // Each AI kill schedules a replacement one second later.
+            // Each AI kill schedules a replacement one second later, which counts the kill when it
+            // fires, so two kills within a second still reach AIGenStep1/2 once each.
             Invoke("genAIDelay", 1.0f);
 
             aiList.Remove(man as ManAI);
@@ -117,6 +117,7 @@ public class TwoEndlessManGenManager : MonoBehaviour {
 
     void genAIDelay()
     {
+        AIKilledCount++;
         genAI(genAIPos());
 
         if (AIKilledCount == AIGenStep1 || AIKilledCount == AIGenStep2)
@@ -127,7 +128,7 @@ public class TwoEndlessManGenManager : MonoBehaviour {
 
     }
 
-    Vector3 genAIPos()
+    Vector3 genAIPos(int tries = 0)
     {
         Vector3 pos = Vector3.zero;
         // Random.Range with int bounds excludes the upper bound, so each value is -1 or 0. Spawns
@@ -139,10 +140,10 @@ public class TwoEndlessManGenManager : MonoBehaviour {
         {
 
             // Retries until the spot is at least 2 units from every fighter. With only four
-            // possible spots, recursion will not stop if all of them are taken.
-            if (Vector3.Distance(pos, man.transform.position) < 2)
+            // possible spots, all of them may be taken: after 100 tries the last one is used.
+            if (Vector3.Distance(pos, man.transform.position) < 2 && tries < 100)
             {
-                return genAIPos();
+                return genAIPos(tries + 1);
             }
         }
 

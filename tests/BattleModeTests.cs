@@ -151,7 +151,9 @@ public class BattleModeTests : GameTest
 		Engine.Run(4f);
 		Assert.False(gen.HPSliderAIObj.activeSelf);
 
-		Strike(Player(), AI(2));
+		GameObject third = AI(2);
+		Strike(Player(), third);
+		Strike(Player(), third, "loose");
 		Strike(Player(), AI(1));
 		Engine.Run(3f);
 		Assert.False(game.resultPanel.activeSelf);
@@ -179,10 +181,15 @@ public class BattleModeTests : GameTest
 		Assert.Equal(158f, Player().GetComponent<ManPlayer>().HP_BASE);
 		Assert.Equal(Vector3.one * 1.05f, AI(1).transform.localScale);
 		Engine.Run(4.1f);
-		Strike(AI(0), Player());
+		Strike(Player(), AI(1));
+		GameObject player = Player();
+		Strike(AI(0), player);
+		Contact(PartOf(player, "loose"), PartOf(AI(0), "head"));
 		Engine.Run(3f);
 		Assert.True(game.resultPanel.activeSelf);
 		Assert.False(game.resultImg.isOn);
+		Assert.False(game.successBtns.activeSelf);
+		Assert.Empty(Data.getStarPlayerGaint());
 		Assert.Same(game.starFail, game.star3.overrideSprite);
 		Assert.Contains("61 level=1 mode=2", Events);
 		PauseResumeAndButtons(game, ("replay", new object[] { false }, "OneLevel_gaint"));
@@ -285,6 +292,22 @@ public class BattleModeTests : GameTest
 		Engine.Run(2f);
 		Assert.Equal("2", game.killCountTxt.text);
 		Assert.Equal(new List<GameObject> { Player(), Player("Player2") }, AI().GetComponent<ManAI>().players);
+		for (int kill = 3; kill < 20; kill++)
+		{
+			Contact(PartOf(Player(), "weaponAttack"), PartOf(AI(), "head"));
+			Park();
+			Engine.Run(2f);
+		}
+		// Kill 20 brings two AIs while the players and the other AI stand on three of the four
+		// spawn spots; the hit's slow motion puts the spawn 1.6 s after it.
+		Contact(PartOf(Player(), "weaponAttack"), PartOf(AI(), "head"));
+		Engine.Run(1.58f);
+		Player().transform.position = Vector3.zero;
+		Player("Player2").transform.position = new Vector3(-10, 0, 0);
+		AI(0).transform.position = new Vector3(0, -5, 0);
+		Engine.Run(1f);
+		Assert.Equal("20", game.killCountTxt.text);
+		Assert.Equal(3, Fighters("AI").Count);
 		PauseResumeAndButtons(game, ("replay", new object[] { true }, "TwoEndless"), ("home", new object[0], "Start"), ("back", new object[0], "PrepareTwo"));
 	}
 }

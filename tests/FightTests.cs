@@ -90,13 +90,14 @@ public class FightTests : GameTest
 	public void B2_DeathPublishesFallsApartAndIsDestroyed()
 	{
 		Duel();
-		Man dead = null;
-		System.Action<Man> died = m => dead = m;
+		List<Man> dead = new List<Man>();
+		System.Action<Man> died = m => dead.Add(m);
 		EventService.Instance.GetEvent<MessageImp.DIE_MAN>().Subscribe(died);
 		ManOf(p2).HP = 10;
 		Strike(p1, p2);
+		Strike(p1, p2, "loose");
 		EventService.Instance.GetEvent<MessageImp.DIE_MAN>().Unsubscribe(died);
-		Assert.Same(ManOf(p2), dead);
+		Assert.Equal(new List<Man> { ManOf(p2) }, dead);
 		Assert.False(PartOf(p2, "head").GetComponent<HingeJoint2D>().enabled);
 		Assert.False(PartOf(p2, "body").GetComponent<FixedJoint2D>().enabled);
 		Assert.False(PartOf(p2, "head").active);
@@ -258,8 +259,8 @@ public class FightTests : GameTest
 		}
 		Assert.Equal(12, Fit(1080, 2400, true), 3);
 		Assert.Equal(5, Fit(1080, 1600, true));
-		Assert.Equal(19.2f / (2 * 2400 / 1080f), Fit(2400, 1080, false), 3);
-		Assert.Equal(5, Fit(1600, 1080, false));
+		Assert.Equal(5, Fit(2400, 1080, false));
+		Assert.Equal(19.2f / (2 * 1600 / 1080f), Fit(1600, 1080, false), 3);
 
 		Screen.width = 1920;
 		Screen.height = 1080;

@@ -267,6 +267,12 @@ public abstract class GameTest : IDisposable
 		WeaponProp weapon = new WeaponProp { weapon = blade.GetComponent<Rigidbody2D>(), anchor = blade.transform };
 		player.weapons.Add(weapon);
 		ai.weapons.Add(weapon);
+		// A part with no body of its own moves with the fighter's, so a death leaves its collider on.
+		GameObject loose = Obj("loose", root);
+		loose.tag = "head";
+		Head part = loose.AddComponent<Head>();
+		part.ownerGameObject = root;
+		part.attackDamage = bladeDamage;
 		return root;
 	}
 

@@ -198,6 +198,8 @@ namespace UnityEngine
 
 		public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
 
+		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
+
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 	}
 

@@ -211,6 +211,11 @@ namespace UnityEngine
 			invocations.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
 		}
 
+		internal static bool IsInvoking(MonoBehaviour owner, string method)
+		{
+			return invocations.Exists(i => i.owner == owner && i.method == method);
+		}
+
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			Coroutine c = new Coroutine { owner = owner, routine = routine };
