@@ -261,7 +261,7 @@ public class Data {
     }
 
     public static int getLastGaintMode() {
-        return PlayerPrefs.GetInt(LAST_GAINT_MODE, 3);
+        return PlayerPrefs.GetInt(LAST_GAINT_MODE, OneLevelMode.NORMAL);
     }
 
     public static void saveStarNormal(int level, int star) {

@@ -24,7 +24,7 @@ public abstract class Man : MonoBehaviour {
 	protected const float EXPLOSION_FORCE = 30f;
 
 	public const float ENDLESS_HP_INIT = 10f;
-	public const float ENDLESS_HP_INCRESE = 5f;
+	public const float ENDLESS_HP_INCREASE = 5f;
 	public const float HPMax = 100f;
 
 	GameObject headKick;

@@ -36,7 +36,7 @@ public class ManPlayer : Man {
 		Rigidbody2D selfRb = this.gameObject.GetComponent<Rigidbody2D>();
 		// Pushes this fighter straight away from the target with a fixed force of 150, applied at
 		// the force anchor so the body also spins.
-		selfRb.AddForceAtPosition((this.transform.position-target.gameObject.transform.position).normalized*150,forceAnchor.transform.position);
+		selfRb.AddForceAtPosition((this.transform.position-target.gameObject.transform.position).normalized*COLLISION_BOUNDS_FORCE,forceAnchor.transform.position);
 	}
 		
 
@@ -77,9 +77,9 @@ public class ManPlayer : Man {
 			return;
 		// dragDirection is a unit vector or zero, so the push is either 13 or nothing and never
 		// grows with drag distance.
-		manRb.AddForceAtPosition (dragDirection*13f,forceAnchor.transform.position);
+		manRb.AddForceAtPosition (dragDirection*PLAY_FORCE,forceAnchor.transform.position);
 		if (weaponProp != null) {
-			weaponProp.weapon.AddForceAtPosition (dragDirection*12f, weaponProp.anchor.position);
+			weaponProp.weapon.AddForceAtPosition (dragDirection*PLAY_FORCE_WEAPON, weaponProp.anchor.position);
 		}
 	}
 

@@ -131,10 +131,10 @@ public class OneEndlessManGenManager : MonoBehaviour
 
         // HP is 10 + 5 per earlier spawn, capped at 100. The first AI gets 10, the 10th gets 55,
         // and the 19th onward get 100.
-        float hp = 10 + AIGenCount * 5;
-        if (hp > 100)
+        float hp = Man.ENDLESS_HP_INIT + AIGenCount * Man.ENDLESS_HP_INCREASE;
+        if (hp > Man.HPMax)
         {
-            hp = 100;
+            hp = Man.HPMax;
         }
         manAI.HP = hp;
         manAI.HP_BASE = hp;

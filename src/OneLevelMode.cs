@@ -66,7 +66,7 @@ public class OneLevelMode
             // player-giant mode status is set to 0.
             if (level >= charLevelCount - 1)
             {
-                Data.savePlayerGaintModeStatus(0);
+                Data.savePlayerGaintModeStatus(Data.GAINT_MODE_STATUS_OPEN);
             }
         }
         else if (mode == GAINT_MODE_PLAYER)
@@ -80,10 +80,10 @@ public class OneLevelMode
             // player-giant status from 2 to 1 if it is still 2; any other value is left as it is.
             if (level >= charLevelCount - 1)
             {
-                Data.saveAIGaintModeStatus(0);
-                if (Data.getPlayerGaintModeStatus() == 2)
+                Data.saveAIGaintModeStatus(Data.GAINT_MODE_STATUS_OPEN);
+                if (Data.getPlayerGaintModeStatus() == Data.GAINT_MODE_STATUS_DISABLE)
                 {
-                    Data.savePlayerGaintModeStatus(1);
+                    Data.savePlayerGaintModeStatus(Data.GAINT_MODE_STATUS_LOCK);
                 }
             }
         }
@@ -330,9 +330,8 @@ public class OneLevelMode
         public static List<ManConfig> getAiConfig(int level)
         {
             List<List<ManConfig>> configs;
-            // The literal 1 is GAINT_MODE_AI. Every other mode, NORMAL included, falls through to
-            // the player-giant table.
-            if (OneLevelMode.mode == 1)
+            // Every mode but GAINT_MODE_AI, NORMAL included, falls through to the player-giant table.
+            if (OneLevelMode.mode == OneLevelMode.GAINT_MODE_AI)
             {
                 configs = configs_ai_gaint_mode;
             }
@@ -365,7 +364,7 @@ public class OneLevelMode
         public static int getAICount(int level)
         {
             List<List<ManConfig>> configs;
-            if (OneLevelMode.mode == 1)
+            if (OneLevelMode.mode == OneLevelMode.GAINT_MODE_AI)
             {
                 configs = configs_ai_gaint_mode;
             }
@@ -391,7 +390,7 @@ public class OneLevelMode
         public static ManConfig getPlayerConfig(int level)
         {
             List<List<ManConfig>> configs;
-            if (OneLevelMode.mode == 1)
+            if (OneLevelMode.mode == OneLevelMode.GAINT_MODE_AI)
             {
                 configs = configs_ai_gaint_mode;
             }

@@ -77,7 +77,7 @@ public class PrepareOneController : MonoBehaviour {
     void setAIGaintStatus() {
         int status = Data.getAIGaintModeStatus();
 
-        if (status == 0) {
+        if (status == Data.GAINT_MODE_STATUS_OPEN) {
             modeAIGaint.transform.Find("lock").gameObject.SetActive(false);
             modeAIGaint.transform.Find("image").GetComponent<Image>().material = null;
         }
@@ -90,13 +90,13 @@ public class PrepareOneController : MonoBehaviour {
     void setPlayerGaintStatus() {
         int status = Data.getPlayerGaintModeStatus();
 
-        if (status == 0) {
+        if (status == Data.GAINT_MODE_STATUS_OPEN) {
             modePlayerGaint.transform.Find("lock").gameObject.SetActive(false);
             modePlayerGaint.transform.Find("image").GetComponent<Image>().material = null;
-        } else if (status == 1) {
+        } else if (status == Data.GAINT_MODE_STATUS_LOCK) {
             modePlayerGaint.transform.Find("lock").gameObject.SetActive(true);
             modePlayerGaint.transform.Find("image").GetComponent<Button>().interactable = true;
-        } else if (status == 2) {
+        } else if (status == Data.GAINT_MODE_STATUS_DISABLE) {
             modePlayerGaint.transform.Find("lock").gameObject.SetActive(false);
             modePlayerGaint.transform.Find("image").GetComponent<Button>().interactable = false;
         }
@@ -161,20 +161,20 @@ public class PrepareOneController : MonoBehaviour {
     public void selectMode(int mode) {
         SoundManager.instance.playClick();
 
-        if (mode == 1) {
+        if (mode == OneLevelMode.GAINT_MODE_AI) {
             int status = Data.getAIGaintModeStatus();
 
             // Status 1 is locked. Buying it unlocks this mode and moves the player "gaint" mode
             // from status 2 to 1, making it buyable. The method returns either way, so the level
             // grid does not open on a purchase tap.
-            if (status == 1) {
+            if (status == Data.GAINT_MODE_STATUS_LOCK) {
                 // With fewer than 1000 coins, nothing happens.
                 if (Data.getCoins() >= ai_gaint_mode_cost) {
                     Data.updateCoins(-ai_gaint_mode_cost);
-                    Data.saveAIGaintModeStatus(0);
+                    Data.saveAIGaintModeStatus(Data.GAINT_MODE_STATUS_OPEN);
                     setAIGaintStatus();
 
-                    Data.savePlayerGaintModeStatus(1);
+                    Data.savePlayerGaintModeStatus(Data.GAINT_MODE_STATUS_LOCK);
                     setPlayerGaintStatus();
                 }
 
@@ -184,23 +184,23 @@ public class PrepareOneController : MonoBehaviour {
                 levelTitle.text = "PATH OF WARRIOR";
             }
         }
-        else if (mode == 2) {
+        else if (mode == OneLevelMode.GAINT_MODE_PLAYER) {
             int status = Data.getPlayerGaintModeStatus();
 
-            if (status == 1) {
+            if (status == Data.GAINT_MODE_STATUS_LOCK) {
                 if (Data.getCoins() >= player_gaint_mode_cost) {
                     Data.updateCoins(-player_gaint_mode_cost);
-                    Data.savePlayerGaintModeStatus(0);
+                    Data.savePlayerGaintModeStatus(Data.GAINT_MODE_STATUS_OPEN);
                     setPlayerGaintStatus();
                 }
 
                 return;
-            } else if(status == 2)
+            } else if(status == Data.GAINT_MODE_STATUS_DISABLE)
                 return;
 
             Umeng.Analytics.Event("65");
             levelTitle.text = "GAINT";
-        } else if (mode == 3) {
+        } else if (mode == OneLevelMode.NORMAL) {
             Umeng.Analytics.Event("63");
             levelTitle.text = "CLASSIC";
         }

@@ -162,9 +162,9 @@ public class TwoEndlessManGenManager : MonoBehaviour {
         manai.character = data;
         // HP grows by 5 for each AI spawned and caps at 100: 10, 15, 20, and the 19th spawn on
         // reach 100.
-        float hp = 10 + AIGenCount * 5;
-        if (hp > 100)
-            hp = 100;
+        float hp = Man.ENDLESS_HP_INIT + AIGenCount * Man.ENDLESS_HP_INCREASE;
+        if (hp > Man.HPMax)
+            hp = Man.HPMax;
         manai.HP = hp;
         manai.HP_BASE = hp;
         manai.players = new List<GameObject>();
