@@ -129,9 +129,9 @@ public class CharacterSelectManager : MonoBehaviour {
 
         // Stats are shown on a 0 to 9 scale; an attack value of 6 fills 6 / 9, about 0.67, of the
         // bar.
-        attackValue.fillAmount = (float)character.attackValue / 9;
-        defendValue.fillAmount = (float)character.defendValue / 9;
-        complexValue.fillAmount = (float)character.complexValue / 9;
+        attackValue.fillAmount = character.attackValue / 9;
+        defendValue.fillAmount = character.defendValue / 9;
+        complexValue.fillAmount = character.complexValue / 9;
 
         // currentCharacterIndex is found by id, so arrows and unlock act on the character shown,
         // not on the order it came from.

@@ -85,7 +85,7 @@ public class FightCollider : MonoBehaviour {
 			}
 			//在对方身上加个推力
 			Vector2 contractPos = collision.contacts[0].point;
-			Vector2 attackedPos = (Vector2)fightCollider.gameObject.transform.position;
+			Vector2 attackedPos = fightCollider.gameObject.transform.position;
 			// Example: a contact 1 unit right of the struck part gives a force of (250, 0) on this
 			// part and (-250, 0) on the struck one.
 			Vector2 force = (contractPos - attackedPos).normalized * 250;
@@ -132,7 +132,7 @@ public class FightCollider : MonoBehaviour {
 
 						//触发血液
 						if (gameObject.tag == "weaponAttack" || gameObject.tag == "bodyWeaponAttack") {
-							GameObject blood = Instantiate (bloodPrefab, hitPosition, Quaternion.identity) as GameObject;
+							GameObject blood = Instantiate (bloodPrefab, hitPosition, Quaternion.identity);
 							Destroy (blood, 1.5f);
 						}
 						break;
@@ -145,7 +145,7 @@ public class FightCollider : MonoBehaviour {
 				List<string> fightColliderAttackList = fightCollider.getAttackList ();
 				if (attackList == null || attackList.Count == 0 || !attackList.Contains (collision.gameObject.tag)) {
 					if (fightColliderAttackList == null || fightColliderAttackList.Count == 0 || !fightColliderAttackList.Contains (gameObject.tag)) {
-						GameObject blood = Instantiate (bloodNoPrefab, hitPosition, Quaternion.identity) as GameObject;
+						GameObject blood = Instantiate (bloodNoPrefab, hitPosition, Quaternion.identity);
 						Destroy (blood, 1.5f);
 					}
 				}

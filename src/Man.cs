@@ -146,20 +146,20 @@ public abstract class Man : MonoBehaviour {
 		for (int i = 0; i < transform.childCount; i++) {
 			GameObject gameObject_child = transform.GetChild (i).gameObject;
 
-			Rigidbody2D rigidbody_child = gameObject_child.GetComponent<Rigidbody2D> () as Rigidbody2D;
+			Rigidbody2D rigidbody_child = gameObject_child.GetComponent<Rigidbody2D> ();
 			if (rigidbody_child) {
 
-				FightCollider fight = gameObject_child.GetComponent<FightCollider> () as FightCollider;
+				FightCollider fight = gameObject_child.GetComponent<FightCollider> ();
 				if (fight) {
 					fight.active = false;
 				}
 
-				FixedJoint2D joint1 = gameObject_child.GetComponent<FixedJoint2D> () as FixedJoint2D;
+				FixedJoint2D joint1 = gameObject_child.GetComponent<FixedJoint2D> ();
 				if (joint1) {
 					joint1.enabled = false;
 				}
 
-				HingeJoint2D joint2 = gameObject_child.GetComponent<HingeJoint2D> () as HingeJoint2D;
+				HingeJoint2D joint2 = gameObject_child.GetComponent<HingeJoint2D> ();
 				if (joint2) {
 					joint2.enabled = false;
 				}

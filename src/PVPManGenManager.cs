@@ -29,7 +29,7 @@ public class PVPManGenManager : MonoBehaviour {
         Character player1 = CharacterManager.findCharacterById(Data.getCharacterPlayer1());
         GameObject player1Prefab = Resources.Load<GameObject>(player1.prefab);
         // Player 1 spawns at x = -7 and player 2 at x = 7, facing each other across the origin.
-        GameObject player = Instantiate(player1Prefab, new Vector3(-7f, 0, 0), Quaternion.identity) as GameObject;
+        GameObject player = Instantiate(player1Prefab, new Vector3(-7f, 0, 0), Quaternion.identity);
         player.tag = "Player1";
         // The prefab carries both AI and player control; the AI part is turned off so only touch
         // input drives this fighter.
@@ -43,7 +43,7 @@ public class PVPManGenManager : MonoBehaviour {
 
         Character player2 = CharacterManager.findCharacterById(Data.getCharacterPlayer2());
         GameObject player2Prefab = Resources.Load<GameObject>(player2.prefab);
-        GameObject player22 = Instantiate(player2Prefab, new Vector3(7f, 0, 0), Quaternion.identity) as GameObject;
+        GameObject player22 = Instantiate(player2Prefab, new Vector3(7f, 0, 0), Quaternion.identity);
         player22.tag = "Player2";
         player22.GetComponent<ManAI>().enabled = false;
         manPlayer2 = player22.GetComponent<ManPlayer>();

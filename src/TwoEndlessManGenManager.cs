@@ -154,7 +154,7 @@ public class TwoEndlessManGenManager : MonoBehaviour {
     {
         Character data = CharacterManager.getRandomCharacter();
         GameObject AIPrefab = Resources.Load<GameObject>(data.prefab);
-        GameObject ai = Instantiate(AIPrefab, pos, Quaternion.identity) as GameObject;
+        GameObject ai = Instantiate(AIPrefab, pos, Quaternion.identity);
 
         ai.tag = "AI";
         ai.GetComponent<ManPlayer>().enabled = false;
@@ -215,7 +215,7 @@ public class TwoEndlessManGenManager : MonoBehaviour {
         player2Die = false;
         Character player1 = CharacterManager.findCharacterById(Data.getCharacterPlayer1());
         GameObject player1Prefab = Resources.Load<GameObject>(player1.prefab);
-        GameObject player = Instantiate(player1Prefab, new Vector3(-7f, 0, 0), Quaternion.identity) as GameObject;
+        GameObject player = Instantiate(player1Prefab, new Vector3(-7f, 0, 0), Quaternion.identity);
         player.tag = "Player1";
         // The prefab carries both AI and player control; the AI part is turned off so only touch
         // input drives this fighter.
@@ -248,7 +248,7 @@ public class TwoEndlessManGenManager : MonoBehaviour {
 
         Character player2 = CharacterManager.findCharacterById(Data.getCharacterPlayer2());
         GameObject player2Prefab = Resources.Load<GameObject>(player2.prefab);
-        GameObject player22 = Instantiate(player2Prefab, new Vector3(7f, 0, 0), Quaternion.identity) as GameObject;
+        GameObject player22 = Instantiate(player2Prefab, new Vector3(7f, 0, 0), Quaternion.identity);
         player22.tag = "Player2";
         player22.GetComponent<ManAI>().enabled = false;
         manPlayer2 = player22.GetComponent<ManPlayer>();
