@@ -37,7 +37,7 @@ public class Ads : MonoBehaviour
 
 	private const int ADS_TYPE_ADMOB = 0;
 	private const int ADS_TYPE_FB = 1;
-	private int ADS_TYPE = ADS_TYPE_ADMOB;
+	private int adsType = ADS_TYPE_ADMOB;
 
 	private bool inited = false;
 	private InterstitialAd interstitialAd = null;
@@ -67,7 +67,7 @@ public class Ads : MonoBehaviour
 				this.inited = true;
 				TencentAds.instance.init ("YOUR_TENCENT_APP_ID", string.Empty, "YOUR_TENCENT_INTERSTITIAL_ID");
 				TencentAds.instance.onInterstitialEvent += onTencentInterstitialEvent;
-				TencentAds.instance.loadIntersitital ();
+				TencentAds.instance.loadInterstitial ();
 				return;
 			}
 		}
@@ -112,7 +112,7 @@ public class Ads : MonoBehaviour
 					if (c.ToLower() == country.ToLower())
 					{
 						find = true;
-						ADS_TYPE = ADS_TYPE_ADMOB;
+						adsType = ADS_TYPE_ADMOB;
 						startAdmob(adsInfo.admobBannerId, adsInfo.admobInterstitialId);
 						break;
 					}
@@ -125,7 +125,7 @@ public class Ads : MonoBehaviour
 						if (c.ToLower() == country.ToLower())
 						{
 							find = true;
-							ADS_TYPE = ADS_TYPE_FB;
+							adsType = ADS_TYPE_FB;
 							startFB(adsInfo.fbInterstitialId);
 							break;
 						}
@@ -133,12 +133,12 @@ public class Ads : MonoBehaviour
 				}
 				if (!find)
 				{
-					ADS_TYPE = info.adconfig.defaultAds;
-					if (ADS_TYPE == ADS_TYPE_FB)
+					adsType = info.adconfig.defaultAds;
+					if (adsType == ADS_TYPE_FB)
 					{
 						startFB(adsInfo.fbInterstitialId);
 					}
-					else if (ADS_TYPE == ADS_TYPE_ADMOB)
+					else if (adsType == ADS_TYPE_ADMOB)
 					{
 						startAdmob(adsInfo.admobBannerId, adsInfo.admobInterstitialId);
 					}
@@ -159,7 +159,7 @@ public class Ads : MonoBehaviour
 
 	private void requestFail()
 	{
-		ADS_TYPE = ADS_TYPE_ADMOB;
+		adsType = ADS_TYPE_ADMOB;
 		startAdmob(adsInfo.admobBannerId, adsInfo.admobInterstitialId);
 	}
 
@@ -208,11 +208,11 @@ public class Ads : MonoBehaviour
 	{
 		if (inited && !no_ads)
 		{
-			if (ADS_TYPE == ADS_TYPE_ADMOB)
+			if (adsType == ADS_TYPE_ADMOB)
 			{
 				admob.Admob.Instance().showBannerRelative(admob.AdSize.Banner, adPosition, 0, "defaultBanner");
 			}
-			else if (ADS_TYPE == ADS_TYPE_FB)
+			else if (adsType == ADS_TYPE_FB)
 			{
 			}
 		}
@@ -232,11 +232,11 @@ public class Ads : MonoBehaviour
 					Umeng.Analytics.Event ("tencent");
 					isAdmobShowing = true;
 					lastTimeScale = Time.timeScale;
-					TencentAds.instance.showIntersitital ();
+					TencentAds.instance.showInterstitial ();
 				}
 				return;
 			}
-			if (ADS_TYPE == ADS_TYPE_ADMOB)
+			if (adsType == ADS_TYPE_ADMOB)
 			{
 				if (admob.Admob.Instance().isInterstitialReady())
 				{
@@ -252,7 +252,7 @@ public class Ads : MonoBehaviour
 
 
 			}
-			else if (ADS_TYPE == ADS_TYPE_FB)
+			else if (adsType == ADS_TYPE_FB)
 			{
 				if (fbAdsLoaded)
 				{
@@ -277,11 +277,11 @@ public class Ads : MonoBehaviour
 		{
 			isAdmobShowing = false;
 			Time.timeScale = lastTimeScale;
-			TencentAds.instance.loadIntersitital();
+			TencentAds.instance.loadInterstitial();
 		}
 		else if (eventName.Equals(TencentAds.AdsEvent.Fail))
 		{
-			TencentAds.instance.loadIntersitital();
+			TencentAds.instance.loadInterstitial();
 		}
 	}
 	private static void onInterstitialEvent(string eventName, string msg)

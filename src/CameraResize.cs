@@ -58,10 +58,9 @@ public class CameraResize : MonoBehaviour {
 			center = manEntity [0].transform.position;
 			players.Add (manEntity[0]);
 		} else {
-			// ±100 seeds assume every fighter stays within 100 units of the origin. Despite the
-			// names, leftmax ends up as the largest x and rightMin as the smallest.
-			float leftmax = -100;
-			float rightMin = 100;
+			// ±100 seeds assume every fighter stays within 100 units of the origin.
+			float rightMax = -100;
+			float leftMin = 100;
 			float topMax = -100;
 			float bottomMin = 100;
 			for (int i = 0; i < count; i++) {						
@@ -71,11 +70,11 @@ public class CameraResize : MonoBehaviour {
 					players.Add (manEntity[i]);
 				}
 				Vector3 manPos = manEntity [i].transform.position;
-				if (manPos.x > leftmax) {
-					leftmax = manPos.x;
+				if (manPos.x > rightMax) {
+					rightMax = manPos.x;
 				}
-				if (manPos.x < rightMin) {
-					rightMin = manPos.x;
+				if (manPos.x < leftMin) {
+					leftMin = manPos.x;
 				}
 				if (manPos.y > topMax) {
 					topMax = manPos.y;
@@ -84,9 +83,9 @@ public class CameraResize : MonoBehaviour {
 					bottomMin = manPos.y;
 				}
 			}
-			center = new Vector3 ((leftmax + rightMin) / 2, (topMax + bottomMin) / 2, 0);
+			center = new Vector3 ((rightMax + leftMin) / 2, (topMax + bottomMin) / 2, 0);
 			// Half extents. For example, fighters at x 0 and 8 give a width of 4.
-			float width = leftmax - center.x; 
+			float width = rightMax - center.x; 
 			float height = topMax - center.y;
 
 			if (height > width) {

@@ -84,11 +84,11 @@ public class FightCollider : MonoBehaviour {
 				return;
 			}
 			//在对方身上加个推力
-			Vector2 contractPos = collision.contacts[0].point;
+			Vector2 contactPos = collision.contacts[0].point;
 			Vector2 attackedPos = fightCollider.gameObject.transform.position;
 			// Example: a contact 1 unit right of the struck part gives a force of (250, 0) on this
 			// part and (-250, 0) on the struck one.
-			Vector2 force = (contractPos - attackedPos).normalized * 250;
+			Vector2 force = (contactPos - attackedPos).normalized * 250;
 			// Either part may lack a Rigidbody2D; the exception is swallowed so the hit still
 			// counts.
 			try {

@@ -201,16 +201,16 @@ public class GaintGameManager : MonoBehaviour
         var hp = config[OneLevelMode.StarConfig.KEY_HP];
         // Winning always gives one star. For example, a 32 s clear against a limit of 30 loses
         // star 2.
-        int starC = 1;
-        var timecnt = timeCount.getTimeCount();
-        if (timecnt > time)
+        int starCount = 1;
+        var timeCurrent = timeCount.getTimeCount();
+        if (timeCurrent > time)
         {
             star2.overrideSprite = starFail;
             starTxt2.color = starTxtColorFail;
         }
         else
         {
-            starC++;
+            starCount++;
         }
 
         var cameraResize = Camera.main.GetComponent<CameraResize>();
@@ -230,14 +230,14 @@ public class GaintGameManager : MonoBehaviour
         // than 0.6 of base HP to earn star 3.
         if (player != null && player.HP / player.HP_BASE > hp / 100f)
         {
-            starC++;
+            starCount++;
         }
         else
         {
             star3.overrideSprite = starFail;
             starTxt3.color = starTxtColorFail;
         }
-        OneLevelMode.saveLevelStart(level, starC);
+        OneLevelMode.saveLevelStar(level, starCount);
     }
 
     public void replay(bool fromPause)

@@ -102,8 +102,8 @@ public class GaintManGenManager : MonoBehaviour
 
         var gamePlayerRes = Resources.Load<GameObject>(character.prefab);
         GameObject player = GameObject.Instantiate(gamePlayerRes, config.pos, Quaternion.identity);
-        var scalev = player.transform.localScale;
-        player.transform.localScale = scalev * config.bodyScale;
+        var scale = player.transform.localScale;
+        player.transform.localScale = scale * config.bodyScale;
         player.tag = "AI";
 
         //ai control

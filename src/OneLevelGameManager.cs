@@ -205,7 +205,7 @@ public class OneLevelGameManager : MonoBehaviour
             star3.overrideSprite = starFail;
             starTxt3.color = starTxtColorFail;
         }
-        OneLevelMode.saveLevelStart(levelCurrent, starCount);
+        OneLevelMode.saveLevelStar(levelCurrent, starCount);
     }
 
     public void replay(bool fromPause)

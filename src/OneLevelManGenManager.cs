@@ -51,15 +51,15 @@ public class OneLevelManGenManager : MonoBehaviour
         GameObject playerAIClone = Instantiate(playerAIPrefab, new Vector3(7, 0, 0), Quaternion.identity);
         playerAIClone.tag = "AI";
         playerAIClone.GetComponent<ManPlayer>().enabled = false;
-        ManAI buffAI = playerAIClone.GetComponent<ManAI>();
-        buffAI.character = playerAI;
-        buffAI.HPSlider = HPSliderAI;
-        buffAI.players = new List<GameObject>();
-        buffAI.players.Add(player1Clone);
+        ManAI manAI = playerAIClone.GetComponent<ManAI>();
+        manAI.character = playerAI;
+        manAI.HPSlider = HPSliderAI;
+        manAI.players = new List<GameObject>();
+        manAI.players.Add(player1Clone);
         // AI health grows 15% per level, e.g. level 0 gives 100 and level 2 gives about 132.25. HP
         // and HP_BASE must match so the AI starts at full health.
-        buffAI.HP = 100f * Mathf.Pow(1.15f, levelCurrent);
-        buffAI.HP_BASE = 100f * Mathf.Pow(1.15f, levelCurrent);
+        manAI.HP = 100f * Mathf.Pow(1.15f, levelCurrent);
+        manAI.HP_BASE = 100f * Mathf.Pow(1.15f, levelCurrent);
         nameAI.text = playerAI.name;
         headAI.overrideSprite = Resources.Load<Sprite>(playerAI.head);
 

@@ -124,7 +124,7 @@ public class OneLevelMode
     /// <summary>
     /// Saves the star count for a level in the active mode.
     /// </summary>
-    public static void saveLevelStart(int level, int star)
+    public static void saveLevelStar(int level, int star)
     {
         if (mode == GAINT_MODE_AI)
         {

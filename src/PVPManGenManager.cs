@@ -29,12 +29,12 @@ public class PVPManGenManager : MonoBehaviour {
         Character player1 = CharacterManager.findCharacterById(Data.getCharacterPlayer1());
         GameObject player1Prefab = Resources.Load<GameObject>(player1.prefab);
         // Player 1 spawns at x = -7 and player 2 at x = 7, facing each other across the origin.
-        GameObject player = Instantiate(player1Prefab, new Vector3(-7f, 0, 0), Quaternion.identity);
-        player.tag = "Player1";
+        GameObject player1Clone = Instantiate(player1Prefab, new Vector3(-7f, 0, 0), Quaternion.identity);
+        player1Clone.tag = "Player1";
         // The prefab carries both AI and player control; the AI part is turned off so only touch
         // input drives this fighter.
-        player.GetComponent<ManAI>().enabled = false;
-        manPlayer1 = player.GetComponent<ManPlayer>();
+        player1Clone.GetComponent<ManAI>().enabled = false;
+        manPlayer1 = player1Clone.GetComponent<ManPlayer>();
         manPlayer1.character = player1;
         manPlayer1.HPSlider = HPSlider1;
         manPlayer1.comboTip = comboTip1;
@@ -43,10 +43,10 @@ public class PVPManGenManager : MonoBehaviour {
 
         Character player2 = CharacterManager.findCharacterById(Data.getCharacterPlayer2());
         GameObject player2Prefab = Resources.Load<GameObject>(player2.prefab);
-        GameObject player22 = Instantiate(player2Prefab, new Vector3(7f, 0, 0), Quaternion.identity);
-        player22.tag = "Player2";
-        player22.GetComponent<ManAI>().enabled = false;
-        manPlayer2 = player22.GetComponent<ManPlayer>();
+        GameObject player2Clone = Instantiate(player2Prefab, new Vector3(7f, 0, 0), Quaternion.identity);
+        player2Clone.tag = "Player2";
+        player2Clone.GetComponent<ManAI>().enabled = false;
+        manPlayer2 = player2Clone.GetComponent<ManPlayer>();
         manPlayer2.character = player2;
         manPlayer2.HPSlider = HPSlider2;
         manPlayer2.comboTip = comboTip2;
@@ -56,12 +56,12 @@ public class PVPManGenManager : MonoBehaviour {
         // When both players pick the same character, player 2 gets a different material so the two
         // can be told apart.
         if (player2.id == manPlayer1.character.id)
-            Man.changeMaterial(player22, material1);
+            Man.changeMaterial(player2Clone, material1);
 
         // Registers both fighters with the camera's list so CameraResize can include them.
         List<GameObject> allMan = Camera.main.GetComponent<CameraResize>().manEntity;
-        allMan.Add(player);
-        allMan.Add(player22);
+        allMan.Add(player1Clone);
+        allMan.Add(player2Clone);
     }
 
     public void dragBegin1()

@@ -47,11 +47,11 @@ public class PrepareOneController : MonoBehaviour {
     }
 
     void initLevels() {
-        List<int> unlocedLevels = OneLevelMode.getUnlockedLevels();
+        List<int> unlockedLevels = OneLevelMode.getUnlockedLevels();
         Dictionary<int, int> stars = OneLevelMode.getLevelStar();
 
         for (int i = 0; i < levels.Count; i++) {
-            bool find = unlocedLevels.Contains(i);
+            bool find = unlockedLevels.Contains(i);
 
             // A level with no saved stars shows 0.
             levels[i].GetComponent<Level>().setValue(stars.ContainsKey(i) ? stars[i] : 0, find);

@@ -31,13 +31,13 @@ public class TencentAds : MonoBehaviour
 		jo.Call("initTencentAds",appkey,bannerID,interstitialID,objectName);
 	}
 
-	public void loadIntersitital(){
+	public void loadInterstitial(){
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 		jo.Call("loadTencentInterstitial");
 	}
 
-	public void showIntersitital(){
+	public void showInterstitial(){
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 		jo.Call("showTencentInterstitial");

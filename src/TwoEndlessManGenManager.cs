@@ -152,43 +152,42 @@ public class TwoEndlessManGenManager : MonoBehaviour {
 
     GameObject genAI(Vector3 pos)
     {
-        Character data = CharacterManager.getRandomCharacter();
-        GameObject AIPrefab = Resources.Load<GameObject>(data.prefab);
+        Character characterAI = CharacterManager.getRandomCharacter();
+        GameObject AIPrefab = Resources.Load<GameObject>(characterAI.prefab);
         GameObject ai = Instantiate(AIPrefab, pos, Quaternion.identity);
 
         ai.tag = "AI";
         ai.GetComponent<ManPlayer>().enabled = false;
-        ManAI manai = ai.GetComponent<ManAI>();
-        manai.character = data;
+        ManAI manAI = ai.GetComponent<ManAI>();
+        manAI.character = characterAI;
         // HP grows by 5 for each AI spawned and caps at 100: 10, 15, 20, and the 19th spawn on
         // reach 100.
         float hp = Man.ENDLESS_HP_INIT + AIGenCount * Man.ENDLESS_HP_INCREASE;
         if (hp > Man.HPMax)
             hp = Man.HPMax;
-        manai.HP = hp;
-        manai.HP_BASE = hp;
-        manai.players = new List<GameObject>();
+        manAI.HP = hp;
+        manAI.HP_BASE = hp;
+        manAI.players = new List<GameObject>();
         // Dead players are left out so the new AI only targets living ones.
         if (!player1Die)
-            manai.players.Add(manPlayer1.gameObject);
+            manAI.players.Add(manPlayer1.gameObject);
         if (!player2Die)
-            manai.players.Add(manPlayer2.gameObject);
+            manAI.players.Add(manPlayer2.gameObject);
         // Keeps AI from damaging one another.
-        manai.attackAvoid.Add("AI");
+        manAI.attackAvoid.Add("AI");
 
         // An AI using either player's character gets a distinct material so it cannot be mistaken
         // for a player.
-        if (data.id == manPlayer1.character.id || data.id == manPlayer2.character.id)
+        if (characterAI.id == manPlayer1.character.id || characterAI.id == manPlayer2.character.id)
             Man.changeMaterial(ai,material2);
 
-        aiList.Add(manai);
+        aiList.Add(manAI);
 
-        // This local list belongs to the camera, while this.allMan is used for spawn spacing; each
-        // new fighter goes into both.
-        List<GameObject> allMan = Camera.main.GetComponent<CameraResize>().manEntity;
+        // The camera's list and allMan, used for spawn spacing, each get every new fighter.
+        List<GameObject> manEntity = Camera.main.GetComponent<CameraResize>().manEntity;
+        manEntity.Add(ai);
+
         allMan.Add(ai);
-
-        this.allMan.Add(ai);
 
         AIGenCount++;
 
@@ -215,12 +214,12 @@ public class TwoEndlessManGenManager : MonoBehaviour {
         player2Die = false;
         Character player1 = CharacterManager.findCharacterById(Data.getCharacterPlayer1());
         GameObject player1Prefab = Resources.Load<GameObject>(player1.prefab);
-        GameObject player = Instantiate(player1Prefab, new Vector3(-7f, 0, 0), Quaternion.identity);
-        player.tag = "Player1";
+        GameObject player1Clone = Instantiate(player1Prefab, new Vector3(-7f, 0, 0), Quaternion.identity);
+        player1Clone.tag = "Player1";
         // The prefab carries both AI and player control; the AI part is turned off so only touch
         // input drives this fighter.
-        player.GetComponent<ManAI>().enabled = false;
-        manPlayer1 = player.GetComponent<ManPlayer>();
+        player1Clone.GetComponent<ManAI>().enabled = false;
+        manPlayer1 = player1Clone.GetComponent<ManPlayer>();
         manPlayer1.character = player1;
         manPlayer1.HPSlider = HPSliderPlayer1;
         manPlayer1.updateHPSlider();
@@ -242,16 +241,16 @@ public class TwoEndlessManGenManager : MonoBehaviour {
 
         // Players cannot hurt each other in co-op.
         manPlayer1.attackAvoid.Add("Player2");
-        List<GameObject> allMan = Camera.main.GetComponent<CameraResize>().manEntity;
-        allMan.Add(player);
-        this.allMan.Add(player);
+        List<GameObject> manEntity = Camera.main.GetComponent<CameraResize>().manEntity;
+        manEntity.Add(player1Clone);
+        allMan.Add(player1Clone);
 
         Character player2 = CharacterManager.findCharacterById(Data.getCharacterPlayer2());
         GameObject player2Prefab = Resources.Load<GameObject>(player2.prefab);
-        GameObject player22 = Instantiate(player2Prefab, new Vector3(7f, 0, 0), Quaternion.identity);
-        player22.tag = "Player2";
-        player22.GetComponent<ManAI>().enabled = false;
-        manPlayer2 = player22.GetComponent<ManPlayer>();
+        GameObject player2Clone = Instantiate(player2Prefab, new Vector3(7f, 0, 0), Quaternion.identity);
+        player2Clone.tag = "Player2";
+        player2Clone.GetComponent<ManAI>().enabled = false;
+        manPlayer2 = player2Clone.GetComponent<ManPlayer>();
         manPlayer2.character = player2;
         manPlayer2.HPSlider = HPSliderPlayer2;
         manPlayer2.updateHPSlider();
@@ -271,10 +270,10 @@ public class TwoEndlessManGenManager : MonoBehaviour {
         manPlayer2.attackAvoid.Add("Player1");
 
         if (player2.id == manPlayer1.character.id)
-            Man.changeMaterial(player22,material1);
+            Man.changeMaterial(player2Clone,material1);
 
-        allMan.Add(player22);
-        this.allMan.Add(player22);
+        manEntity.Add(player2Clone);
+        allMan.Add(player2Clone);
 
         // Adds the new player objects to each living AI's target list so it goes after the
         // respawned players.

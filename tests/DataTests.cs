@@ -36,7 +36,7 @@ public class DataTests : GameTest
 			OneLevelMode.mode = mode;
 			OneLevelMode.saveLevelCurrent(mode);
 			OneLevelMode.unlockLevel(mode);
-			OneLevelMode.saveLevelStart(mode, 2);
+			OneLevelMode.saveLevelStar(mode, 2);
 		}
 		Assert.Equal(3, Data.getLevelCurrent());
 		Assert.Equal(1, Data.getLevelCurrentAIGaint());
