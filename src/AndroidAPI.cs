@@ -18,8 +18,7 @@ public class AndroidAPI : MonoBehaviour
 	{
 		using (AndroidJavaClass jc_sm = new AndroidJavaClass("com.jaldavel.unity.ShareManager"))
 		{
-			string str = jc_sm.CallStatic<string>("getCountry");
-			return str;
+			return jc_sm.CallStatic<string>("getCountry");
 		}
 	}
 	public static string getPackageName()
@@ -39,8 +38,7 @@ public class AndroidAPI : MonoBehaviour
 		using (AndroidJavaObject jo = jc_up.GetStatic<AndroidJavaObject>("currentActivity"))
 		{
 			// The activity supplies the Context used for the version lookup.
-			int versionCode = jc_sm.CallStatic<int>("getVersionCode", jo);
-			return versionCode;
+			return jc_sm.CallStatic<int>("getVersionCode", jo);
 		}
 	}
 }

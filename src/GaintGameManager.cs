@@ -213,11 +213,9 @@ public class GaintGameManager : MonoBehaviour
             starCount++;
         }
 
-        var cameraResize = Camera.main.GetComponent<CameraResize>();
-        var cameraResizemanEntity = cameraResize.manEntity;
         Man player = null;
 
-        foreach (var man in cameraResizemanEntity)
+        foreach (var man in Camera.main.GetComponent<CameraResize>().manEntity)
         {
             if (man.CompareTag("Player1"))
             {
